@@ -156,14 +156,14 @@ namespace ResetFunctions
                     messageList.Add(Resources.ResourceManager.GetString("REPORT_COMMANDNOK", Thread.CurrentThread.CurrentUICulture));
 
                     ((DeviceBrick)sd).FunctionManager.DisplayMessageDialogBox(titleConf, messageList);
+                    m_bResult = false;
                 }
 
                 // Disconnection from the device
                 readWriteUtils.DisconnectFromDevice();
 
-                // This point is reached after either dialog, so the write result is reported to
-                // the user through the dialog only.
-                return true;
+                // This point is reached after either dialog: 'false' when the write failed.
+                return m_bResult;
             }
             catch (Exception)
             {

@@ -55,7 +55,7 @@ public class FaultResetTests
     public void RefusedWriteIsReported()
     {
         AddSystemDevice(Link.Modbus, null);
-        Assert.True(Run("y\n"));
+        Assert.False(Run("y\n"));
         Assert.Contains(Resources.ResourceManager.GetString("REPORT_COMMANDNOK"), output);
     }
 
