@@ -79,6 +79,7 @@ namespace ResetFunctions
             // The result is reset on every run, so a failure from an earlier call does not carry
             // over.
             m_bResult = true;
+            IReadWriteUtils readWriteUtils = null;
             try
             {
                 // Retrieving of SystemDevice element
@@ -105,7 +106,7 @@ namespace ResetFunctions
 
                 // This is created from the SystemDevice element, so the Modbus or CanOpen link is
                 // chosen from that element's current link, not from the owner brick.
-                IReadWriteUtils readWriteUtils = ReadWriteUtilsInstantiator.CreateRelInstance(sd);
+                readWriteUtils = ReadWriteUtilsInstantiator.CreateRelInstance(sd);
 
                 // No connection has been opened at this point, so returning here needs no
                 // disconnection.
@@ -168,7 +169,8 @@ namespace ResetFunctions
             catch (Exception)
             {
                 // Any exception thrown by the lookup, the dialogs or the device access ends the
-                // function with 'false'.
+                // function with 'false', and a connection already opened is closed.
+                readWriteUtils?.DisconnectFromDevice();
                 m_bResult = false;
             }
             return m_bResult;

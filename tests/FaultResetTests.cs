@@ -21,9 +21,20 @@ public class FaultResetTests
         return systemDevice.Controller;
     }
 
-    private bool Run(string answer)
+    // A console whose dialogs throw when they show the given text.
+    private class FailingWriter(string failOn) : StringWriter
     {
-        var writer = new StringWriter();
+        public override void WriteLine(string value)
+        {
+            if (value == failOn)
+                throw new IOException();
+            base.WriteLine(value);
+        }
+    }
+
+    private bool Run(string answer, StringWriter writer = null)
+    {
+        writer ??= new StringWriter();
         Console.SetOut(writer);
         Console.SetIn(new StringReader(answer));
         bool result = new FaultReset(new DeviceBrick(kernel)).Run();
@@ -57,6 +68,14 @@ public class FaultResetTests
         AddSystemDevice(Link.Modbus, null);
         Assert.False(Run("y\n"));
         Assert.Contains(Resources.ResourceManager.GetString("REPORT_COMMANDNOK"), output);
+    }
+
+    [Fact]
+    public void FailedReportDisconnects()
+    {
+        Controller controller = AddSystemDevice(Link.Modbus, 0x0001);
+        Assert.False(Run("y\n", new FailingWriter(Resources.ResourceManager.GetString("REPORT_COMMANDOK"))));
+        Assert.False(controller.Connected);
     }
 
     [Fact]
