@@ -98,7 +98,7 @@ namespace ResetFunctions
 
                 // Only an explicit "No" cancels the reset. Any other button returned by the dialog
                 // lets the reset go ahead.
-                if (((DeviceBrick)sd).FunctionManager.DisplayMessageDialogBox(titleConf, messageList) == MsgBt.No)
+                if (sd.FunctionManager.DisplayMessageDialogBox(titleConf, messageList) == MsgBt.No)
                 {
                     return false;
                 }
@@ -143,7 +143,7 @@ namespace ResetFunctions
                     // If the write operation succeeded, the user is warned about it
                     messageList.Add(Resources.ResourceManager.GetString("REPORT_COMMANDOK", Thread.CurrentThread.CurrentUICulture));
 
-                    ((DeviceBrick)sd).FunctionManager.DisplayMessageDialogBox(titleConf, messageList);
+                    sd.FunctionManager.DisplayMessageDialogBox(titleConf, messageList);
                 }
                 else  // If a problem occured in the write operation, the user is advised about it
                 {
@@ -156,7 +156,7 @@ namespace ResetFunctions
                     // The user is warned that the write operation failed
                     messageList.Add(Resources.ResourceManager.GetString("REPORT_COMMANDNOK", Thread.CurrentThread.CurrentUICulture));
 
-                    ((DeviceBrick)sd).FunctionManager.DisplayMessageDialogBox(titleConf, messageList);
+                    sd.FunctionManager.DisplayMessageDialogBox(titleConf, messageList);
                     m_bResult = false;
                 }
 
